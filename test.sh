@@ -12,14 +12,15 @@ kills_running_lock_and_deletes_file() {
     echo $pid > "$lock"
     unlock; local rc=$?
     kill $pid 2>/dev/null; wait $pid 2>/dev/null; local status=$?
-    [ $rc = 0 ] && [ $status = 137 ] && [ ! -e "$lock" ]
+    [ $rc = 0 ] && [ $status = 137 ] && [ ! -e "$lock" ] || return 1
+    sleep 0 & pid=$!; wait $pid
+    echo $pid > "$lock"; unlock && [ ! -e "$lock" ]
 }
 
 silent_exits_leave_lock_file() {
     rm -f "$lock"; unlock && [ ! -e "$lock" ] || return 1
-    echo abc > "$lock"; unlock && [ "$(cat "$lock")" = abc ] || return 1
-    sleep 0 & local pid=$!; wait $pid
-    echo $pid > "$lock"; unlock && [ "$(cat "$lock")" = $pid ]
+    : > "$lock"; unlock && [ -e "$lock" ] || return 1
+    echo abc > "$lock"; unlock && [ "$(cat "$lock")" = abc ]
 }
 
 for t in kills_running_lock_and_deletes_file silent_exits_leave_lock_file; do

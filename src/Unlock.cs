@@ -24,16 +24,17 @@ namespace ZalviVia {
 
             try {
                 // If the ID file was missing, pidStr is still null and int.Parse throws, as it
-                // does for non-numeric text or an ID with no running process; the empty catch
-                // turns all of these into a silent exit.
-                Process lockProc = Process.GetProcessById(int.Parse(pidStr));
-                if(!lockProc.HasExited) {
-                    lockProc.Kill();
-                    // The ID file is deleted only when the process was still running; an
-                    // already-exited lock leaves it in place.
-                    if(File.Exists(@"\Program Files\Alvonix\lock.pid")) {
-                        File.Delete(@"\Program Files\Alvonix\lock.pid");
+                // does for non-numeric text; the empty catch turns these into a silent exit.
+                // An ID with no running process is a stale lock: its ID file is deleted too.
+                try {
+                    Process lockProc = Process.GetProcessById(int.Parse(pidStr));
+                    if(!lockProc.HasExited) {
+                        lockProc.Kill();
                     }
+                } catch(ArgumentException) when (pidStr != null) {
+                }
+                if(File.Exists(@"\Program Files\Alvonix\lock.pid")) {
+                    File.Delete(@"\Program Files\Alvonix\lock.pid");
                 }
             } catch {
             }
